@@ -1,0 +1,3 @@
+namespace Torbelio.Controls.Base.Efficiency
+{
+}

@@ -1,0 +1,19 @@
+using Avalonia;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls;
+
+namespace Torbelio.Controls.Base.Utils;
+
+/// <summary>
+/// Flyout帮助类
+/// </summary>
+public static class FlyoutHelper
+{
+    /// <summary>
+    /// It can be attached to any Control and has no flyout by default.
+    /// </summary>
+    public static readonly AttachedProperty<FlyoutBase> ContextFlyoutProperty =
+        AvaloniaProperty.RegisterAttached<Control, FlyoutBase>("ContextFlyout", typeof(FlyoutHelper), null);
+    public static void SetContextFlyout(Control element, FlyoutBase value) => element.SetValue(ContextFlyoutProperty, value);
+    public static FlyoutBase GetContextFlyout(Control element) => element.GetValue(ContextFlyoutProperty);
+}
