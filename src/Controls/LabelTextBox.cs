@@ -27,7 +27,7 @@ public class LabelTextBox : BaseLabelTemplatedControl
     {
         // Every bounds change, including the first layout pass, recomputes the value area's width.
         // The subscription is never disposed and lives as long as the control.
-        GetObservable(BoundsProperty).Subscribe(_ => { UpdateValueWidth(); });
+        this.GetObservable(BoundsProperty).Subscribe(_ => { UpdateValueWidth(); });
     }
 
     public string Value

@@ -3,7 +3,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Media;
-using Torbelio.Controls.ViewModels;
+using Torbelio.Controls.Base.ViewModels;
 
 namespace Torbelio.Controls.Controls;
 
@@ -42,7 +42,7 @@ public class PositionMarkerControl : BaseTemplatedControl
         // The observable fires immediately with the current size and then on each change. The size
         // is pushed into the view model only when the DataContext is a PositionMarkerViewModel at
         // that moment.
-        GetObservable(MarkerSizeProperty)
+        this.GetObservable(MarkerSizeProperty)
             .Subscribe(newSize =>
             {
                 if (DataContext is PositionMarkerViewModel viewModel) viewModel.MarkerSize = newSize;

@@ -10,7 +10,8 @@ using Torbelio.Baselib.Messaging.Core.Broadcast;
 using Torbelio.Baselib.Messaging.Messages.Camera;
 using Torbelio.Baselib.Messaging.Messages.System;
 using Torbelio.Baselib.Utils.Images;
-using Torbelio.Baselib.Windows;
+using Torbelio.Controls.Base.Efficiency;
+using Torbelio.Controls.Base.ViewModels;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 

@@ -1,7 +1,7 @@
 using Avalonia.Controls;
 
 
-namespace Torbelio.Controls.Base.Animaiton
+namespace Torbelio.Controls.Animaiton
 {
     /// <summary>
     /// Stop takes no target, so an implementation must keep the text block it was given in Start.

@@ -1,0 +1,28 @@
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.ReactiveUI;
+using Avalonia.Themes.Fluent;
+using Torbelio.Controls.Tests;
+using Xunit;
+
+[assembly: AvaloniaTestApplication(typeof(TestApp))]
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Torbelio.Controls.Tests;
+
+/// <summary>
+/// The host the tests run in: Fluent and the library's theme, ReactiveUI on Avalonia's scheduler,
+/// drawn by Skia so frames can be captured.
+/// </summary>
+public class TestApp : Application
+{
+    public override void Initialize()
+    {
+        Styles.Add(new FluentTheme());
+    }
+
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>()
+        .UseSkia()
+        .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
+        .UseReactiveUI();
+}
