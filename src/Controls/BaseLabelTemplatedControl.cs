@@ -97,6 +97,10 @@ namespace Torbelio.Controls.Controls
             {
                 UpdateValueWidth();
             }
+            else if (change.Property == TextEffectProperty)
+            {
+                UpdateStatusAnimation();
+            }
         }
         public string Label
         {
@@ -210,7 +214,8 @@ namespace Torbelio.Controls.Controls
             _currentAnimation?.Stop();
 
             _animatedControl.Opacity = 1;
-            _animatedControl.Foreground = Brushes.Black;
+            // Clearing the local foreground lets the label show LabelForeground again.
+            _animatedControl.ClearValue(TextBlock.ForegroundProperty);
             _animatedControl.Background = null;
             _animatedControl.RenderTransform = null;
 

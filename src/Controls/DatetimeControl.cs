@@ -36,9 +36,9 @@ namespace Torbelio.Controls.Controls
             _timer.Tick += (_, _) => UpdateDatetime();
             _timer.Start();
 
-            // The handler listens on both tunnel and bubble routes, so the tooltip text is
-            // refreshed when the pointer enters either the control or its children.
-            AddHandler(PointerEnteredEvent, OnPointerEnter, RoutingStrategies.Tunnel | RoutingStrategies.Bubble);
+            // PointerEntered is a direct event, raised on the control itself when the pointer
+            // enters it, so the handler listens on the direct route.
+            AddHandler(PointerEnteredEvent, OnPointerEnter, RoutingStrategies.Direct);
         }
 
         public static readonly StyledProperty<Orientation> OrientationProperty;

@@ -1,4 +1,6 @@
+using System;
 using Avalonia;
+using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Headless;
 using Avalonia.ReactiveUI;
 using Avalonia.Themes.Fluent;
@@ -19,6 +21,10 @@ public class TestApp : Application
     public override void Initialize()
     {
         Styles.Add(new FluentTheme());
+        Styles.Add(new StyleInclude(new Uri("avares://Torbelio.Controls.Tests/"))
+        {
+            Source = new Uri("avares://Torbelio.Controls/Themes/Generic.axaml")
+        });
     }
 
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>()
