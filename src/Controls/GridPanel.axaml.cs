@@ -76,8 +76,8 @@ public class GridPanel : Panel {
     }
 
     /// <summary>
-    /// Every child is measured to one equal cell. The panel then claims the whole available size,
-    /// so an infinite available size flows straight back as the desired size.
+    /// Every child is measured to one equal cell. The panel then claims the whole available size;
+    /// where a dimension is unbounded it takes the largest child's size for each cell instead.
     /// </summary>
     protected override Size MeasureOverride(Size availableSize) {
 
@@ -95,10 +95,16 @@ public class GridPanel : Panel {
         double cellHeight = (availableSize.Height - totalSpacingH) / rows;
 
         var itemSize = new Size(cellWidth, cellHeight);
-        foreach (var child in Children)
+        double maxChildWidth = 0, maxChildHeight = 0;
+        foreach (var child in Children) {
             child.Measure(itemSize);
+            maxChildWidth = Math.Max(maxChildWidth, child.DesiredSize.Width);
+            maxChildHeight = Math.Max(maxChildHeight, child.DesiredSize.Height);
+        }
 
-        return availableSize;
+        return new Size(
+            double.IsInfinity(availableSize.Width) ? maxChildWidth * cols + totalSpacingW : availableSize.Width,
+            double.IsInfinity(availableSize.Height) ? maxChildHeight * rows + totalSpacingH : availableSize.Height);
     }
 
     /// <summary>

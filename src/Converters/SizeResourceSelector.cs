@@ -1,3 +1,4 @@
+using Avalonia.Data.Converters;
 using Torbelio.Baselib.Enums.UI;
 
 namespace Torbelio.Controls.Converters;
@@ -16,6 +17,11 @@ public static class SizeResourceSelector
         ControlSize.Large => 24,
         _ => 20
     };
+
+    /// <summary>
+    /// Binds a ControlSize to its icon edge in XAML.
+    /// </summary>
+    public static readonly IValueConverter IconSizeConverter = new FuncValueConverter<ControlSize, double>(GetIconSize);
 
     /// <summary>
     /// Spacing around the icon in pixels: 4, 6 and 8 for small, medium and large.

@@ -14,6 +14,14 @@ public static class FlyoutHelper
     /// </summary>
     public static readonly AttachedProperty<FlyoutBase> ContextFlyoutProperty =
         AvaloniaProperty.RegisterAttached<Control, FlyoutBase>("ContextFlyout", typeof(FlyoutHelper), null);
+    /// <summary>
+    /// A flyout set here is handed on as the control's own context flyout.
+    /// </summary>
+    static FlyoutHelper()
+    {
+        ContextFlyoutProperty.Changed.AddClassHandler<Control>((control, e) => control.ContextFlyout = e.NewValue as FlyoutBase);
+    }
+
     public static void SetContextFlyout(Control element, FlyoutBase value) => element.SetValue(ContextFlyoutProperty, value);
     public static FlyoutBase GetContextFlyout(Control element) => element.GetValue(ContextFlyoutProperty);
 }

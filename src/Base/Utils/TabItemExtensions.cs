@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Media;
 
 namespace Torbelio.Controls.Base.Utils;
@@ -41,6 +42,19 @@ public static class TabItemExtensions
     /// </summary>
     public static readonly AttachedProperty<IBrush> ForegroundHintProperty =
         AvaloniaProperty.RegisterAttached<TabItem, IBrush>("ForegroundHint", typeof(TabItemExtensions));
+
+    /// <summary>
+    /// A set ForegroundHint becomes the tab's own foreground, which its header inherits over the
+    /// theme's state colours; while it is unset the header keeps the theme's colour.
+    /// </summary>
+    static TabItemExtensions()
+    {
+        ForegroundHintProperty.Changed.AddClassHandler<TabItem>((tab, e) =>
+        {
+            if (e.NewValue is IBrush brush) tab.Foreground = brush;
+            else tab.ClearValue(TemplatedControl.ForegroundProperty);
+        });
+    }
 
     public static void SetForegroundHint(AvaloniaObject element, IBrush value) => element.SetValue(ForegroundHintProperty, value);
     public static IBrush GetForegroundHint(AvaloniaObject element) => element.GetValue(ForegroundHintProperty);
