@@ -33,6 +33,8 @@ public class PositionMarkerControl : BaseTemplatedControl
     {
         AffectsRender<PositionMarkerControl>(MarkerNameProperty, MarkerColorProperty,
             MarkerSizeProperty, HalfMarkerSizeProperty);
+        MarkerSizeProperty.Changed.AddClassHandler<PositionMarkerControl>((control, e) =>
+            control.RaisePropertyChanged(HalfMarkerSizeProperty, e.GetOldValue<double>() / 2, control.HalfMarkerSize));
     }
 
     private readonly CompositeDisposable _disposables = new();
@@ -69,8 +71,7 @@ public class PositionMarkerControl : BaseTemplatedControl
     }
 
     /// <summary>
-    /// No change notification is raised for this property, so bindings to it do not refresh when
-    /// MarkerSize changes.
+    /// Its change is raised whenever MarkerSize changes, so bindings to it stay centred.
     /// </summary>
     public double HalfMarkerSize => MarkerSize / 2;
 }

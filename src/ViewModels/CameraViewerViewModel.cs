@@ -155,8 +155,7 @@ public partial class CameraViewerViewModel : ReactiveObject
         // An id of zero is treated as no camera, so no request is sent.
         if (CameraId == 0) return;
 
-        // The start request always carries 8000, not the current ExposureTime.
-        MessageDispatcher.Current.Send(new CameraOperationMessage(this.CameraId, CameraOperation.StartGrabbing, purpose, 8000));
+        MessageDispatcher.Current.Send(new CameraOperationMessage(this.CameraId, CameraOperation.StartGrabbing, purpose, ExposureTime));
     }
 
     /// <summary>
@@ -166,7 +165,7 @@ public partial class CameraViewerViewModel : ReactiveObject
     {
         if (CameraId == 0) return;
 
-        MessageDispatcher.Current.Send(new CameraOperationMessage(this.CameraId, CameraOperation.StopGrabbing, purpose, 8000));
+        MessageDispatcher.Current.Send(new CameraOperationMessage(this.CameraId, CameraOperation.StopGrabbing, purpose, ExposureTime));
     }
 
     /// <summary>

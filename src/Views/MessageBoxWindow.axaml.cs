@@ -92,7 +92,7 @@ public partial class MessageBoxWindow : Window
     /// <summary>
     /// 窗口标题
     /// </summary>
-    public string Title { get; set; } = "提示";
+    public new string Title { get => base.Title ?? ""; set => base.Title = value; }
 
     /// <summary>
     /// 消息内容
@@ -106,7 +106,11 @@ public partial class MessageBoxWindow : Window
     public MessageBoxWindow()
     {
         InitializeComponent();
+        Title = "提示";
         DataContext = this;
+
+        // Closing by the window frame answers Cancel, so the caller is never left waiting.
+        Closed += (_, _) => _tcs?.TrySetResult(MessageBoxResult.Cancel);
 
         // In YesNoCancel the Cancel button yields Cancel. No button is ever shown that yields No,
         // so MessageBoxResult.No is never produced by this window.
@@ -232,7 +236,6 @@ public partial class MessageBoxWindow : Window
     private void CloseDialog(MessageBoxResult result)
     {
         // The result is set before Close so the awaiting caller always sees the chosen value.
-        // Closing via the window frame bypasses this and leaves the task pending.
         _tcs?.TrySetResult(result);
         Close();
     }

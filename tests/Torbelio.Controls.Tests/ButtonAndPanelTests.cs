@@ -22,9 +22,6 @@ public class ButtonAndPanelTests
 {
     private static readonly IImage Icon = new WriteableBitmap(new PixelSize(8, 8), new Vector(96, 96), PixelFormat.Bgra8888, AlphaFormat.Premul);
 
-    private static Point CenterOf(Control control, Visual window) =>
-        control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
-
     [AvaloniaFact]
     public void IconButton_PlacesIconSizesFromSizeAndRunsCommand()
     {

@@ -1,5 +1,6 @@
 using System;
 using Avalonia;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml.Styling;
 using Avalonia.Headless;
 using Avalonia.ReactiveUI;
@@ -18,6 +19,17 @@ namespace Torbelio.Controls.Tests;
 /// </summary>
 public class TestApp : Application
 {
+    /// <summary>
+    /// The desktop lifetime an app has; a test sets its MainWindow, over which message boxes open.
+    /// </summary>
+    public static readonly ClassicDesktopStyleApplicationLifetime Lifetime = new();
+
+    public override void RegisterServices()
+    {
+        ApplicationLifetime = Lifetime;
+        base.RegisterServices();
+    }
+
     public override void Initialize()
     {
         Styles.Add(new FluentTheme());

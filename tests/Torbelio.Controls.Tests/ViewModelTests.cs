@@ -15,18 +15,12 @@ using Torbelio.Baselib.Messaging.Messages.Camera;
 using Torbelio.Controls.Base.ViewModels;
 using Torbelio.Controls.ViewModels;
 using Xunit;
+using static Torbelio.Controls.Tests.TestHelpers;
 
 namespace Torbelio.Controls.Tests;
 
 public class ViewModelTests
 {
-    private static List<T> Collect<T>() 
-    {
-        var list = new List<T>();
-        MessageBus.Current.Listen<T>().Subscribe(list.Add);
-        return list;
-    }
-
     [AvaloniaFact]
     public void Jog_SendsStepOfModeSignedByDirection()
     {
@@ -114,11 +108,11 @@ public class ViewModelTests
         var ops = Collect<CameraOperationMessage>();
 
         new CameraViewerViewModel(0, "NoX", "NoY").StartGrabbing(CapturePurpose.Preview);
-        var vm = new CameraViewerViewModel(3, "GrabX", "GrabY");
+        var vm = new CameraViewerViewModel(3, "GrabX", "GrabY") { ExposureTime = 5000 };
         vm.StartGrabbing(CapturePurpose.Preview);
         vm.StopGrabbing(CapturePurpose.Preview);
 
         Assert.Equal(new[] { CameraOperation.StartGrabbing, CameraOperation.StopGrabbing }, ops.ConvertAll(m => m.Operation));
-        Assert.All(ops, m => Assert.Equal(3, m.CameraId));
+        Assert.All(ops, m => Assert.Equal((3, 5000L), (m.CameraId, m.ExposureTime)));
     }
 }
