@@ -1,0 +1,16 @@
+using System;
+using Avalonia;
+using Avalonia.ReactiveUI;
+
+namespace Torbelio.Controls.Example;
+
+internal static class Program
+{
+    [STAThread]
+    public static void Main(string[] args) => BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
+
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>()
+        .UsePlatformDetect()
+        .LogToTrace()
+        .UseReactiveUI();
+}
