@@ -37,7 +37,6 @@ public partial class MainViewModel : ReactiveObject
         State.Status = SystemState.Stopped;
         Marker.CenterX = 120;
         Marker.CenterY = 60;
-        CountCommand = ReactiveCommand.Create(() => { RepeatCount++; });
         ToggleStateCommand = ReactiveCommand.Create(() =>
         {
             State.Status = State.Status == SystemState.Running
@@ -61,8 +60,6 @@ public partial class MainViewModel : ReactiveObject
     public PositionMarkerViewModel Marker { get; } = new();
 
     public CameraViewerViewModel Camera { get; } = new(1, "X", "Y");
-
-    public ReactiveCommand<Unit, Unit> CountCommand { get; }
 
     public ReactiveCommand<Unit, Unit> ToggleStateCommand { get; }
 }

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Interactivity;
 
 namespace Torbelio.Controls.Example;
 
@@ -8,4 +9,9 @@ namespace Torbelio.Controls.Example;
 public partial class MainWindow : Window
 {
     public MainWindow() => InitializeComponent();
+
+    /// <summary>
+    /// Counts each click of the hold-to-count button, repeats included.
+    /// </summary>
+    private void OnCountClick(object? sender, RoutedEventArgs e) => ((MainViewModel)DataContext!).RepeatCount++;
 }
