@@ -13,11 +13,13 @@ namespace Torbelio.Controls.Animaiton;
 public class BreathingAnimation : ITextAnimation
 {
     private DispatcherTimer? _timer;
+    private TextBlock? _target;
     private bool _increasing = true;
 
     public void Start(TextBlock target)
     {
         Stop();
+        _target = target;
 
         target.RenderTransformOrigin = new RelativePoint(0.5, 0.5, RelativeUnit.Relative);
         ScaleTransform scale = new ScaleTransform(1, 1);
@@ -55,5 +57,7 @@ public class BreathingAnimation : ITextAnimation
     {
         _timer?.Stop();
         _timer = null;
+        // The label returns to its own size, wherever the swing was.
+        if (_target != null) _target.RenderTransform = null;
     }
 }

@@ -17,6 +17,7 @@ public class DazzlingAnimation : ITextAnimation
 
     private double _offset;
     private DispatcherTimer? _timer;
+    private TextBlock? _target;
     private readonly LinearGradientBrush _brush;
     private bool _scaleIncreasing = true;
 
@@ -41,6 +42,7 @@ public class DazzlingAnimation : ITextAnimation
     public void Start(TextBlock target)
     {
         Stop();
+        _target = target;
 
         target.RenderTransformOrigin = new RelativePoint(0.5, 0.5, RelativeUnit.Relative);
         ScaleTransform scale = new ScaleTransform(1, 1);
@@ -95,5 +97,10 @@ public class DazzlingAnimation : ITextAnimation
     {
         _timer?.Stop();
         _timer = null;
+        // The label gets its own foreground, size and background back.
+        if (_target == null) return;
+        _target.ClearValue(TextBlock.ForegroundProperty);
+        _target.RenderTransform = null;
+        _target.Background = null;
     }
 }

@@ -7,10 +7,12 @@ namespace Torbelio.Controls.Animaiton;
 public class FlickerAnimation : ITextAnimation
 {
     private DispatcherTimer? _timer;
+    private TextBlock? _target;
 
     public void Start(TextBlock target)
     {
         Stop();
+        _target = target;
 
         _timer = new DispatcherTimer
         {
@@ -31,5 +33,7 @@ public class FlickerAnimation : ITextAnimation
     {
         _timer?.Stop();
         _timer = null;
+        // A label stopped on a dim tick is returned to full opacity.
+        if (_target != null) _target.Opacity = 1;
     }
 }

@@ -9,6 +9,7 @@ namespace Torbelio.Controls.Animaiton;
 public class RainbowAnimation : ITextAnimation
 {
     private DispatcherTimer? _timer;
+    private TextBlock? _target;
     /// <summary>
     /// Built once per instance, so the stop offsets persist and a restart resumes the colours where
     /// they left off.
@@ -36,6 +37,7 @@ public class RainbowAnimation : ITextAnimation
     public void Start(TextBlock target)
     {
         Stop();
+        _target = target;
 
         target.Foreground = _brush;
 
@@ -61,5 +63,7 @@ public class RainbowAnimation : ITextAnimation
     {
         _timer?.Stop();
         _timer = null;
+        // The label gets its own foreground back.
+        _target?.ClearValue(TextBlock.ForegroundProperty);
     }
 }

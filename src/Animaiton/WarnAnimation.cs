@@ -8,10 +8,12 @@ namespace Torbelio.Controls.Animaiton;
 public class WarnAnimation : ITextAnimation
 {
     private DispatcherTimer? _timer;
+    private TextBlock? _target;
 
     public void Start(TextBlock target)
     {
         Stop();
+        _target = target;
 
         target.Foreground = Brushes.Red;
         _timer = new DispatcherTimer
@@ -33,5 +35,9 @@ public class WarnAnimation : ITextAnimation
     {
         _timer?.Stop();
         _timer = null;
+        // The label leaves the red and any dim tick behind.
+        if (_target == null) return;
+        _target.ClearValue(TextBlock.ForegroundProperty);
+        _target.Opacity = 1;
     }
 }

@@ -156,6 +156,19 @@ public class LabelControlTests
         field.TextEffect = AnimationEffect.None;
         Assert.Equal((Brushes.Blue, 1d, null), (dazzling.Foreground, dazzling.Opacity, dazzling.RenderTransform));
 
+        // Leaving the tree stops the effect, and stopping gives the label the look of one without an effect.
+        (double, ITransform?, IBrush?, IBrush?) Look(TextBlock label) => (label.Opacity, label.RenderTransform, label.Foreground, label.Background);
+        var plainLabel = Label(AnimationEffect.None, out var plainField);
+        var plain = Look(plainLabel);
+        ((Window)plainField.Parent!).Content = null;
+        foreach (var effect in new[] { AnimationEffect.Breathing, AnimationEffect.Flicker, AnimationEffect.Warn, AnimationEffect.Rainbow, AnimationEffect.Dazzling })
+        {
+            var label = Label(effect, out var host);
+            var window = (Window)host.Parent!;
+            Watch(300, () => Look(label) != plain ? window.Content = null : null);
+            Assert.Equal((null, Look(plainLabel)), (window.Content, Look(label)));
+        }
+
         var detached = Label(AnimationEffect.Flicker, out var flickering);
         ((Window)flickering.Parent!).Content = null;
         Assert.Single(Watch(300, () => detached.Opacity).Distinct());
