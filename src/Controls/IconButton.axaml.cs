@@ -39,13 +39,24 @@ public class IconButton : Button
 
     private Image _iconImageControl;
 
+    /// <summary>
+    /// The height UpdateControlSize computed last, so that a later Size or IconPlacement change
+    /// computes it anew.
+    /// </summary>
+    private double _computedHeight = double.NaN;
+
     static IconButton()
     {
         AffectsRender<IconButton>(IconPlacementProperty, IconProperty, IconFontSizeProperty, IsSelectedProperty,
             SizeProperty);
 
         IconPlacementProperty.Changed.AddClassHandler<IconButton>((x, _) => x.UpdateControlSize());
-        SizeProperty.Changed.AddClassHandler<IconButton>((x, _) => x.UpdateControlSize());
+        SizeProperty.Changed.AddClassHandler<IconButton>((x, e) =>
+        {
+            // IconFontSize follows Size, so its change is raised for the template's text.
+            x.RaisePropertyChanged(IconFontSizeProperty, Math.Max(9, 11 + (int)e.GetOldValue<ControlSize>() * 2), x.IconFontSize);
+            x.UpdateControlSize();
+        });
     }
 
     public PlacementDirection IconPlacement
@@ -101,9 +112,9 @@ public class IconButton : Button
 
     private void UpdateControlSize()
     {
-        // Only an unset (NaN) or zero height is computed here, so an explicit Height from markup
-        // or code is never overwritten.
-        if (double.IsNaN(Height) || Height == 0)
+        // Only an unset (NaN) or zero height, or one that this method set, is computed here, so an
+        // explicit Height from markup or code is never overwritten.
+        if (double.IsNaN(Height) || Height == 0 || Height == _computedHeight)
         {
             var height = SizeResourceSelector.GetIconSize(Size);
             var padding = SizeResourceSelector.GetSpacing(Size);
@@ -114,6 +125,7 @@ public class IconButton : Button
                 Height = 2 * (padding - 1) + height + IconFontSize;
             else
                 Height = 2 * (padding - 1) + height;
+            _computedHeight = Height;
         }
 
         // Radius is 18% of the height and, once a width is set, also at most 40% of it; Height 40

@@ -35,12 +35,23 @@ public class IconRepeatButton : RepeatButton
 
     private Image _iconImageControl;
 
+    /// <summary>
+    /// The height UpdateControlSize computed last, so that a later Size or IconPlacement change
+    /// computes it anew.
+    /// </summary>
+    private double _computedHeight = double.NaN;
+
     static IconRepeatButton()
     {
         AffectsRender<IconRepeatButton>(IconPlacementProperty, IconProperty, IconFontSizeProperty, SizeProperty);
 
         IconPlacementProperty.Changed.AddClassHandler<IconRepeatButton>((x, _) => x.UpdateControlSize());
-        SizeProperty.Changed.AddClassHandler<IconRepeatButton>((x, _) => x.UpdateControlSize());
+        SizeProperty.Changed.AddClassHandler<IconRepeatButton>((x, e) =>
+        {
+            // IconFontSize follows Size, so its change is raised for the template's text.
+            x.RaisePropertyChanged(IconFontSizeProperty, Math.Max(9, 11 + (int)e.GetOldValue<ControlSize>() * 2), x.IconFontSize);
+            x.UpdateControlSize();
+        });
     }
 
     public PlacementDirection IconPlacement
@@ -82,9 +93,9 @@ public class IconRepeatButton : RepeatButton
 
     private void UpdateControlSize()
     {
-        // An explicit height is kept; only an unset or zero height is derived from Size and
-        // IconPlacement.
-        if (double.IsNaN(Height) || Height == 0)
+        // An explicit height is kept; only an unset or zero height, or the one derived here before,
+        // is derived from Size and IconPlacement.
+        if (double.IsNaN(Height) || Height == 0 || Height == _computedHeight)
         {
             var height = SizeResourceSelector.GetIconSize(Size);
             var padding = SizeResourceSelector.GetSpacing(Size);
@@ -94,6 +105,7 @@ public class IconRepeatButton : RepeatButton
                 Height = 2 * (padding - 1) + height + IconFontSize;
             else
                 Height = 2 * (padding - 1) + height;
+            _computedHeight = Height;
         }
 
         // Radius is 18% of the height, capped at 40% of any set width, then clamped to between 4

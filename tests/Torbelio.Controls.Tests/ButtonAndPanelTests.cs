@@ -36,6 +36,8 @@ public class ButtonAndPanelTests
         Assert.Equal((2, 1), (topGrid.RowDefinitions.Count, Grid.GetRow(Part<TextBlock>(top, "PartContentText"))));
         Assert.Equal(24, Part<Image>(top, "PartIconImage").Bounds.Width);
         Assert.Equal((30d, 2 * (8 - 1) + 24 + 15d), (left.Height, top.Height));
+        top.IconPlacement = PlacementDirection.Left;
+        Assert.Equal(2 * (8 - 1) + 24, top.Height);
 
         window.MouseDown(CenterOf(left, window), MouseButton.Left);
         window.MouseUp(CenterOf(left, window), MouseButton.Left);
@@ -65,6 +67,8 @@ public class ButtonAndPanelTests
 
         Assert.True(clicks > 1, $"{clicks} clicks");
         Assert.Equal(1, Grid.GetColumn(Part<Image>(button, "PartIconImage")));
+        button.Size = ControlSize.Large;
+        Assert.Equal(2 * (8 - 1) + 24, button.Height);
     }
 
     [AvaloniaFact]
