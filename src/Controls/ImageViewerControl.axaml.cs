@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -25,7 +26,12 @@ public class ImageViewerControl : TemplatedControl
 
     public ImageViewerControl()
     {
-        this.GetObservable(DataContextProperty).Subscribe(dc =>
+        // Attaching to the tree again hands the same DataContext on anew, since detaching dropped
+        // the subscriptions.
+        this.GetObservable(DataContextProperty)
+            .Merge(Observable.FromEventPattern<VisualTreeAttachmentEventArgs>(
+                h => AttachedToVisualTree += h, h => AttachedToVisualTree -= h).Select(_ => DataContext))
+            .Subscribe(dc =>
         {
             // A new DataContext drops all subscriptions made for the previous view model, so an
             // old view model can no longer trigger redraws.
@@ -122,7 +128,7 @@ public class ImageViewerControl : TemplatedControl
     {
         base.OnDetachedFromVisualTree(e);
         // Disposing here stops the bounds and view model subscriptions once the control leaves the
-        // tree.
+        // tree; attaching again makes them anew.
         _subscriptions?.Dispose();
         _subscriptions = null;
     }

@@ -54,7 +54,8 @@ public class ViewerControlTests
     public void ImageViewerControl_DrawsImageAndZoomsWithUpKey()
     {
         var vm = new ImageViewerViewModel();
-        var window = Show(new ImageViewerControl { DataContext = vm }, 200, 100);
+        var viewer = new ImageViewerControl { DataContext = vm };
+        var window = Show(viewer, 200, 100);
         vm.Image = RedBlueBitmap(100, 50).Bitmap;
         Dispatcher.UIThread.RunJobs();
 
@@ -67,6 +68,11 @@ public class ViewerControlTests
         window.MouseUp(new Point(100, 50), MouseButton.Left);
         window.KeyPress(Key.Up, RawInputModifiers.None, PhysicalKey.ArrowUp, null);
         Assert.Equal(2.4, vm.Zoom, 6);
+
+        // Taken out of the tree and put back with the same view model, it follows it again.
+        window.Content = null;
+        Show(viewer, 300, 100);
+        Assert.Equal(300, vm.DisplayWidth);
     }
 
     [AvaloniaFact]
