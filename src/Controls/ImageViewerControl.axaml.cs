@@ -135,9 +135,10 @@ public class ImageViewerControl : TemplatedControl
 
     private void OnPointerWheelChanged(object? sender, PointerWheelEventArgs e)
     {
-        if (_viewModel?.Image is null) return;
+        // A sideways scroll has no vertical step and leaves the zoom alone.
+        if (_viewModel?.Image is null || e.Delta.Y == 0) return;
 
-        // Any wheel step zooms by a fixed factor, whatever its size: 1.2 in, 0.8 out.
+        // Any vertical wheel step zooms by a fixed factor, whatever its size: 1.2 in, 0.8 out.
         var factor = e.Delta.Y > 0 ? 1.2 : 0.8;
         _viewModel.ZoomAtCenter(factor);
     }
