@@ -112,9 +112,10 @@ public partial class MessageBoxWindow : Window
         // Closing by the window frame answers Cancel, so the caller is never left waiting.
         Closed += (_, _) => _tcs?.TrySetResult(MessageBoxResult.Cancel);
 
-        // In YesNoCancel the Cancel button yields Cancel. No button is ever shown that yields No,
-        // so MessageBoxResult.No is never produced by this window.
+        // In YesNoCancel the Cancel button yields Cancel; the No button of the Yes/No layouts
+        // yields No.
         CancelButton.Click += (_, _) => CloseDialog(MessageBoxResult.Cancel);
+        NoButton.Click += (_, _) => CloseDialog(MessageBoxResult.No);
         ConfirmButton.Click += (_, _) =>
         {
             // Yes/No layouts map the confirm button to Yes, everything else to Ok, matching the
@@ -153,6 +154,12 @@ public partial class MessageBoxWindow : Window
     /// </summary>
     public bool ShowCancelButton => Buttons == MessageBoxButtons.OkCancel ||
                                     Buttons == MessageBoxButtons.YesNoCancel;
+
+    /// <summary>
+    /// 是否显示否按钮
+    /// </summary>
+    public bool ShowNoButton => Buttons == MessageBoxButtons.YesNo ||
+                                Buttons == MessageBoxButtons.YesNoCancel;
 
     /// <summary>
     /// 确认按钮文本

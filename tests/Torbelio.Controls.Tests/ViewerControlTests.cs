@@ -156,6 +156,12 @@ public class ViewerControlTests
         Assert.Equal(MessageBoxResult.Yes, yes.Result);
 
         box = new MessageBoxWindow();
+        var no = box.ShowDialogAsync(owner, "问题", "继续?", MessageBoxIcon.Question, MessageBoxButtons.YesNo);
+        Dispatcher.UIThread.RunJobs();
+        Click(box, box.FindControl<Button>("NoButton")!);
+        Assert.Equal(MessageBoxResult.No, no.Result);
+
+        box = new MessageBoxWindow();
         var escaped = box.ShowDialogAsync(owner, "提示", "Esc");
         Dispatcher.UIThread.RunJobs();
         box.KeyPress(Key.Escape, RawInputModifiers.None, PhysicalKey.Escape, null);
