@@ -30,8 +30,8 @@ namespace Torbelio.Controls.Controls
 
         public DatetimeControl()
         {
-            // The timer starts in the constructor and is never stopped here, so it keeps ticking
-            // after the control is removed.
+            // The timer starts in the constructor; it stops while the control is out of the visual
+            // tree and starts again when the control is attached.
             _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
             _timer.Tick += (_, _) => UpdateDatetime();
             _timer.Start();
@@ -42,6 +42,19 @@ namespace Torbelio.Controls.Controls
         }
 
         public static readonly StyledProperty<Orientation> OrientationProperty;
+
+        protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e)
+        {
+            base.OnAttachedToVisualTree(e);
+            _timer.Start();
+        }
+
+        protected override void OnDetachedFromVisualTree(VisualTreeAttachmentEventArgs e)
+        {
+            // A ticking timer would keep the removed control alive.
+            _timer.Stop();
+            base.OnDetachedFromVisualTree(e);
+        }
 
         public Orientation Orientation
         {

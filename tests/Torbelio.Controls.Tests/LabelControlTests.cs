@@ -207,7 +207,8 @@ public class LabelControlTests
     {
         var clock = new DatetimeControl();
         var wide = new DatetimeControl { Orientation = Orientation.Horizontal };
-        var window = Show(new StackPanel { Children = { clock, wide } });
+        var clocks = new StackPanel { Children = { clock, wide } };
+        var window = Show(clocks);
 
         var date = Part<TextBlock>(clock, "PartDateText");
         var time = Part<TextBlock>(clock, "PartTimeText");
@@ -218,5 +219,12 @@ public class LabelControlTests
 
         window.MouseMove(time.TranslatePoint(new Point(time.Bounds.Width / 2, time.Bounds.Height / 2), window)!.Value);
         Assert.Contains("星期", (string)ToolTip.GetTip(clock)!);
+
+        // Out of the tree the clock stands still; back in, it runs again.
+        window.Content = null;
+        time.Text = "";
+        Assert.Equal(new[] { "" }, Watch(1100, () => time.Text).Distinct());
+        window.Content = clocks;
+        Assert.Contains(Watch(1100, () => time.Text), t => t != "");
     }
 }
