@@ -79,6 +79,19 @@ namespace Torbelio.Controls.Controls
             UpdateDatetime();
         }
 
+        protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+        {
+            base.OnPropertyChanged(change);
+            // Once the layout is built, an Orientation change takes the text blocks out of their
+            // panel and builds it anew.
+            if (change.Property == OrientationProperty &&
+                _timeText?.Parent is Panel { Parent: Panel { Name: "PartLayoutRoot" } layoutRoot } panel)
+            {
+                panel.Children.Clear();
+                UpdateLayoutOrientation(layoutRoot);
+            }
+        }
+
         private void UpdateLayoutOrientation(Panel layoutRoot)
         {
             if (layoutRoot == null) return;
