@@ -41,10 +41,10 @@ public class PositionMarkerControl : BaseTemplatedControl
 
     public PositionMarkerControl()
     {
-        // The observable fires immediately with the current size and then on each change. The size
-        // is pushed into the view model only when the DataContext is a PositionMarkerViewModel at
-        // that moment.
+        // The observables fire immediately and then on each change of the size or the DataContext,
+        // so the size is pushed into whichever PositionMarkerViewModel the DataContext becomes.
         this.GetObservable(MarkerSizeProperty)
+            .CombineLatest(this.GetObservable(DataContextProperty), (size, _) => size)
             .Subscribe(newSize =>
             {
                 if (DataContext is PositionMarkerViewModel viewModel) viewModel.MarkerSize = newSize;

@@ -34,7 +34,7 @@ public class ViewerControlTests
     public void PositionMarker_StaysCentredAlsoAfterSizeChange()
     {
         var vm = new PositionMarkerViewModel { CenterX = 100, CenterY = 50 };
-        var marker = new PositionMarkerControl { DataContext = vm, MarkerName = "P1" };
+        var marker = new PositionMarkerControl { MarkerSize = 30, DataContext = vm, MarkerName = "P1" };
         marker.Bind(Canvas.LeftProperty, new Binding(nameof(vm.LeftTopX)));
         marker.Bind(Canvas.TopProperty, new Binding(nameof(vm.LeftTopY)));
         var canvas = new Canvas { Children = { marker } };
