@@ -101,6 +101,16 @@ namespace Torbelio.Controls.Controls
             {
                 UpdateStatusAnimation();
             }
+            else if (change.Property == SizeProperty)
+            {
+                // The sizes computed from Size are raised by hand, 0 again standing for the old
+                // value, and the value column gives up or takes the unit column's change.
+                RaisePropertyChanged(ValueFontSizeProperty, 0, ValueFontSize);
+                RaisePropertyChanged(UnitWidthProperty, 0, UnitWidth);
+                RaisePropertyChanged(UnitFontSizeProperty, 0, UnitFontSize);
+                RaisePropertyChanged(ControlHeightProperty, 0, ControlHeight);
+                UpdateValueWidth();
+            }
         }
         public string Label
         {
