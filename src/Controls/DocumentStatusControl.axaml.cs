@@ -2,6 +2,7 @@ using System;
 using Avalonia;
 using Avalonia.Media;
 using Torbelio.Baselib.Enums.System;
+using Torbelio.Baselib.Enums.UI;
 
 namespace Torbelio.Controls.Controls;
 
@@ -40,13 +41,13 @@ public class DocumentStatusControl : BaseTemplatedControl {
     /// 状态色
     /// </summary>
     public static readonly StyledProperty<IBrush> BrushProperty =
-        AvaloniaProperty.Register<DocumentStatusControl, IBrush>(nameof(Brush));
+        AvaloniaProperty.Register<DocumentStatusControl, IBrush>(nameof(Brush), Brushes.Gray);
 
     /// <summary>
     /// 状态描述
     /// </summary>
     public static readonly StyledProperty<string> DescriptionProperty =
-        AvaloniaProperty.Register<DocumentStatusControl, string>(nameof(Description), "");
+        AvaloniaProperty.Register<DocumentStatusControl, string>(nameof(Description), "未知");
 
     /// <summary>
     /// 文本前景色
@@ -107,7 +108,7 @@ public class DocumentStatusControl : BaseTemplatedControl {
         // always has a brush and a description to bind.
         Brush = Status?.Brush ?? Brushes.Gray;
         // Brush and Description are only refreshed here. Until Status changes for the first time
-        // they keep their registered defaults (null brush, empty text).
+        // they keep their registered defaults, the same gray and "未知".
         Description = Status?.Desc ?? "未知";
 
     }
@@ -142,6 +143,10 @@ public class DocumentStatusControl : BaseTemplatedControl {
         // 监听 Status 属性变化
         StatusProperty.Changed.AddClassHandler<DocumentStatusControl>(
             (s, e) => s.OnStatusChanged());
+
+        // ValueFontSize follows Size, so its change is raised for the template.
+        SizeProperty.Changed.AddClassHandler<DocumentStatusControl>((s, e) =>
+            s.RaisePropertyChanged(ValueFontSizeProperty, Math.Max(11, 11 + (int)e.GetOldValue<ControlSize>() * 2), s.ValueFontSize));
 
     }
     #endregion

@@ -17,10 +17,10 @@ public class SystemStateControl : BaseLabelTemplatedControl
         AvaloniaProperty.Register<SystemStateControl, IImage>(nameof(Icon));
 
     public static readonly StyledProperty<IBrush> BrushProperty =
-        AvaloniaProperty.Register<SystemStateControl, IBrush>(nameof(Brush));
+        AvaloniaProperty.Register<SystemStateControl, IBrush>(nameof(Brush), Brushes.Gray);
 
     public static readonly StyledProperty<string> DescriptionProperty =
-        AvaloniaProperty.Register<SystemStateControl, string>(nameof(Description), "");
+        AvaloniaProperty.Register<SystemStateControl, string>(nameof(Description), "未知");
 
     public static readonly StyledProperty<IBrush> TextForegroundProperty =
         AvaloniaProperty.Register<SystemStateControl, IBrush>(nameof(TextForeground), Brushes.Black);
@@ -30,8 +30,8 @@ public class SystemStateControl : BaseLabelTemplatedControl
         AffectsRender<SystemStateControl>(StatusProperty, IconProperty, BrushProperty, DescriptionProperty,
             TextForegroundProperty);
 
-        // Only a change of Status refreshes Brush and Description. Until Status changes, Brush
-        // keeps its registered default.
+        // Only a change of Status refreshes Brush and Description. Until Status changes, they keep
+        // their registered defaults, the gray and "未知" of no status.
         StatusProperty.Changed.AddClassHandler<SystemStateControl>((s, e) => s.OnStatusChanged());
     }
 
