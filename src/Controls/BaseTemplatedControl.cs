@@ -35,10 +35,7 @@ namespace Torbelio.Controls.Controls
         }
 
         public static readonly StyledProperty<ControlSize> SizeProperty = AvaloniaProperty.Register<BaseTemplatedControl, ControlSize>(nameof(Size), ControlSize.Default);
-        /// <summary>
-        /// The owner given for registration is LabelNumeric, not BaseTemplatedControl.
-        /// </summary>
-        public static readonly StyledProperty<bool> IsValidProperty = AvaloniaProperty.Register<LabelNumeric, bool>(nameof(IsValid), true);
+        public static readonly StyledProperty<bool> IsValidProperty = AvaloniaProperty.Register<BaseTemplatedControl, bool>(nameof(IsValid), true);
         public static readonly StyledProperty<AnimationEffect> TextEffectProperty = AvaloniaProperty.Register<BaseTemplatedControl, AnimationEffect>(nameof(TextEffect), AnimationEffect.None);
     }
 }

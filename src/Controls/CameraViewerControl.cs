@@ -19,9 +19,7 @@ namespace Torbelio.Controls.Controls
             // Typed as object so that any command implementation can be bound from the view model.
             TakePhotoCommandProperty = AvaloniaProperty.Register<CameraViewerControl, object>(nameof(TakePhotoCommand));
             MirrorVisibleProperty = AvaloniaProperty.Register<CameraViewerControl, bool>(nameof(MirrorVisible), true);
-            // These properties are registered for render invalidation against LabelNumeric, not
-            // against this control.
-            AffectsRender<LabelNumeric>(AreaWidthProperty, AreaHeightProperty, TakePhotoCommandProperty, MirrorVisibleProperty);
+            AffectsRender<CameraViewerControl>(AreaWidthProperty, AreaHeightProperty, TakePhotoCommandProperty, MirrorVisibleProperty);
         }
 
         /// <summary>
