@@ -9,8 +9,8 @@ public class LabelCheckBox : BaseLabelTemplatedControl
     /// Two-way by default, so a binding in the template or from a view model writes the user's
     /// toggle back without an explicit Mode.
     /// </summary>
-    public static readonly StyledProperty<bool> IsCheckedProperty =
-        AvaloniaProperty.Register<LabelCheckBox, bool>(nameof(IsChecked), defaultBindingMode: BindingMode.TwoWay);
+    public static readonly StyledProperty<bool?> IsCheckedProperty =
+        AvaloniaProperty.Register<LabelCheckBox, bool?>(nameof(IsChecked), false, defaultBindingMode: BindingMode.TwoWay);
 
     public static readonly StyledProperty<bool> IsThreeStateProperty =
         AvaloniaProperty.Register<LabelCheckBox, bool>(nameof(IsThreeState));
@@ -23,7 +23,7 @@ public class LabelCheckBox : BaseLabelTemplatedControl
         AffectsRender<LabelCheckBox>(IsCheckedProperty, IsThreeStateProperty);
     }
 
-    public bool IsChecked
+    public bool? IsChecked
     {
         get => GetValue(IsCheckedProperty);
         set => SetValue(IsCheckedProperty, value);
