@@ -127,8 +127,8 @@ public partial class CameraViewerViewModel : ReactiveObject
             .ObserveOn(RxApp.MainThreadScheduler) // UI线程
             .Subscribe(value =>
             {
-                // A failing send is swallowed so that one bad value does not end the subscription
-                // and stop later exposure updates.
+                // A failing send is logged and caught so that one bad value does not end the
+                // subscription and stop later exposure updates.
                 try
                 {
                     // Only values above zero reach here, so zero or negative exposure is never
@@ -136,8 +136,9 @@ public partial class CameraViewerViewModel : ReactiveObject
                     var msg = new CameraParameterSetMessage(CameraId, "ExposureTime", value);
                     MessageDispatcher.Current.Send(msg);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Logger.Error("设置曝光时间失败: " + ex.Message);
                 }
             });
     }
