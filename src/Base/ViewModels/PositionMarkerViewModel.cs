@@ -36,7 +36,7 @@ namespace Torbelio.Controls.Base.ViewModels
         [Reactive]
         private double _markerSize = 20;
         
-        // ✅ 当 CenterX/CenterY/MarkerSize 发生变化时，通知 UI 左上角属性变化
+        // 当 CenterX/CenterY/MarkerSize 发生变化时，通知 UI 左上角属性变化
         public PositionMarkerViewModel()
         {
             // The left-top values are derived and have no setter of their own, so they must be
@@ -49,10 +49,10 @@ namespace Torbelio.Controls.Base.ViewModels
                 });
         }
 
-        // ✅ 计算左上角 X，使 Marker 的中心点正好位于标记坐标
+        // 计算左上角 X，使 Marker 的中心点正好位于标记坐标
         public double LeftTopX => _centerX - (_markerSize / 2);
 
-        // ✅ 计算左上角 Y，使 Marker 的中心点正好位于标记坐标
+        // 计算左上角 Y，使 Marker 的中心点正好位于标记坐标
         public double LeftTopY => _centerY - (_markerSize / 2);
     }
 }
