@@ -133,8 +133,7 @@ public partial class CameraViewerViewModel : ReactiveObject
                 {
                     // Only values above zero reach here, so zero or negative exposure is never
                     // sent to the camera.
-                    var msg = new CameraParameterSetMessage(CameraId, "ExposureTime", value);
-                    MessageDispatcher.Current.Send(msg);
+                    MessageDispatcher.Current.Send(new CameraParameterSetMessage(CameraId, "ExposureTime", value));
                 }
                 catch (Exception ex)
                 {
