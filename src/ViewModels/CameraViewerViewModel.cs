@@ -81,7 +81,7 @@ public partial class CameraViewerViewModel : ReactiveObject
         InitializeSubscriptions();
     }
 
-    // <summary>
+    /// <summary>
     /// 初始化命令
     /// </summary>
     private void InitializeCommands()
